@@ -1,0 +1,176 @@
+using System.Windows.Forms;
+using System.IO;
+
+namespace IO
+{
+	public class IO
+	{
+		private OpenFileDialog myFileDialog;
+		private SaveFileDialog mySaveDialog;
+
+		public IO()
+		{
+			myFileDialog = new OpenFileDialog();
+			myFileDialog.AddExtension = true;
+			myFileDialog.Filter = "Olly Script Editor(*.ose)|*.ose|Olly Script(*.osc)|*.osc";
+			myFileDialog.DefaultExt = ".ose";
+			myFileDialog.CheckPathExists = true;
+			myFileDialog.Multiselect = false;
+			myFileDialog.Title = "Open Script File";
+			myFileDialog.ValidateNames = true;
+
+			mySaveDialog = new SaveFileDialog();
+			mySaveDialog.AddExtension = true;
+			mySaveDialog.Filter = "Olly Script Editor(*.ose)|*.ose|Olly Script(*.osc)|*.osc";
+			mySaveDialog.DefaultExt = ".ose";
+			mySaveDialog.OverwritePrompt = true;
+			mySaveDialog.ValidateNames = true;
+			mySaveDialog.Title = "Save Script file";
+			mySaveDialog.CheckPathExists = true;
+			mySaveDialog.Title = "Save file";
+		}
+
+
+		public string Open(RichTextBox txtBox, string filename, bool flag)
+		{
+			string fName = filename;
+			if (fName == "")
+				fName = "untitled.ose";
+
+			if(flag)
+			{
+            
+				switch(MessageBox.Show("The text in " + fName + " has been changed " + "\nDo you want to save?","saving",MessageBoxButtons.YesNoCancel,MessageBoxIcon.Exclamation))
+				{
+					case DialogResult.Yes :
+							if(filename == "")
+							{
+								Save(txtBox, filename, flag);
+								return  LoadFile(txtBox, filename, flag);
+							}
+							else
+							{
+								txtBox.SaveFile(filename,RichTextBoxStreamType.PlainText);
+								filename =  LoadFile(txtBox, filename, flag);
+								break;
+							}
+					case DialogResult.No :
+						filename =  LoadFile(txtBox, filename, flag);
+						break;
+					case DialogResult.Cancel :
+						break;
+				}
+				return filename;
+			}
+			else
+			{
+				return LoadFile(txtBox, filename, flag);
+			}
+		}
+
+		public string Save(RichTextBox txtBox, string filename, bool flag)
+		{
+			if( filename == "" )
+			{
+				switch(mySaveDialog.ShowDialog())
+				{
+					case DialogResult.OK :
+						filename = mySaveDialog.FileName;
+						txtBox.SaveFile(filename,RichTextBoxStreamType.PlainText);
+						break;
+					case DialogResult.Cancel :
+						break;
+				}
+				return filename;
+			}
+			else
+			{ 
+				txtBox.SaveFile(filename,RichTextBoxStreamType.PlainText);
+				return filename;
+			}
+		}
+
+		private string LoadFile(RichTextBox txtBox, string filename, bool flag)//used by open
+		{
+			switch(myFileDialog.ShowDialog())
+			{
+				case DialogResult.OK :
+					filename = myFileDialog.FileName;
+					txtBox.LoadFile(filename,RichTextBoxStreamType.PlainText);
+					break;
+				case DialogResult.Cancel :
+					return null;
+				default :
+					return filename;
+			}
+			flag = false;
+			return filename;
+		}
+
+		public string SaveAs(RichTextBox txtBox, string filename, bool flag)
+		{
+			switch(mySaveDialog.ShowDialog())
+			{
+				case DialogResult.OK :
+					filename = mySaveDialog.FileName;
+					txtBox.SaveFile(filename,RichTextBoxStreamType.PlainText);
+					break;
+				case DialogResult.Cancel :
+					break;
+			}
+			return filename;
+		}
+
+		public bool quit(RichTextBox txtBox, string filename, bool flag)
+		{
+			if(flag)//if flag is true 
+				if(filename =="" && txtBox.Text == "")//and if filename == nothing and if the textbox is nothing ""/empty
+					return false;
+				else
+				{
+                    switch(MessageBox.Show("file content has been changed"+"\nDo you want to save?","Save?",MessageBoxButtons.YesNoCancel,MessageBoxIcon.Exclamation))
+					{
+                       
+						case DialogResult.Yes://yes do both save and exit
+							Save(txtBox, filename, flag); //Save file content
+							break;
+						case DialogResult.No://no so quit 
+							break;
+						case DialogResult.Cancel://cancel go back to program
+							return true;
+					}
+					return false;
+				}
+			else
+				return false;
+		}
+
+		public string NewFile(RichTextBox txtBox, string filename, bool flag)
+		{
+			string fName = filename;
+			if (fName == "")
+				fName = "untitled";
+
+			if(flag)
+			{
+				DialogResult result = MessageBox.Show("The text in " + fName + " has been changed " + "\nDo you want to save?","saving",MessageBoxButtons.YesNoCancel,MessageBoxIcon.Exclamation);
+				
+                    if (result == DialogResult.Yes)
+                    {
+						if(filename == "")
+						{
+						Save(txtBox, filename, flag);
+						return "";
+						}
+						else
+						{
+						txtBox.SaveFile(filename,RichTextBoxStreamType.PlainText);
+						}                    
+                    }
+				
+			}
+			
+			return "";
+		} 
+	}
+}
