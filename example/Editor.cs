@@ -16,7 +16,7 @@ public class Editor : Form
 		txtBox.TextChanged += delegate { changed = true; };
 		Controls.Add(txtBox);
 		ToolStripMenuItem file = new ToolStripMenuItem("&File");
-		file.DropDownItems.Add("&New", null, delegate { filename = io.NewFile(txtBox, filename, changed); txtBox.Clear(); changed = false; });
+		file.DropDownItems.Add("&New", null, delegate { if (io.NewFile(txtBox, filename, changed) != null) { filename = ""; txtBox.Clear(); changed = false; } });
 		file.DropDownItems.Add("&Open", null, delegate { Take(io.Open(txtBox, filename, changed)); });
 		file.DropDownItems.Add("&Save", null, delegate { filename = io.Save(txtBox, filename, changed); changed &= filename == ""; });
 		file.DropDownItems.Add("Save &As", null, delegate { Take(io.SaveAs(txtBox, filename, changed)); });

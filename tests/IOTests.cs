@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using Xunit;
@@ -32,24 +31,20 @@ public class IOTests : IDisposable
 	// Answers the dialogs that call opens, in order: "Button", or "path|Button" in a file dialog.
 	private static T Answer<T>(Func<T> call, params string[] answers)
 	{
-		Queue<string> left = new Queue<string>(answers);
-		int unasked = 0;
+		int asked = 0;
 		Timer timer = new Timer();
 		timer.Interval = 100;
 		timer.Tick += delegate
 		{
 			foreach (Form form in Application.OpenForms)
 			{
-				string[] answer = (left.Count > 0 ? left.Peek() : "Cancel").Split('|');
+				string[] answer = (asked < answers.Length ? answers[asked] : "Cancel").Split('|');
 				Button button = Find(form, answer[answer.Length - 1]);
 				if (button == null)
 					continue;
 				if (answer.Length > 1)
 					form.ActiveControl.Text = answer[0];
-				if (left.Count > 0)
-					left.Dequeue();
-				else
-					unasked++;
+				asked++;
 				button.PerformClick();
 				return;
 			}
@@ -57,8 +52,7 @@ public class IOTests : IDisposable
 		timer.Start();
 		T result = call();
 		timer.Dispose();
-		Assert.Empty(left);
-		Assert.Equal(0, unasked);
+		Assert.Equal(answers.Length, asked);
 		return result;
 	}
 
@@ -98,6 +92,7 @@ public class IOTests : IDisposable
 		box.Text = "draft";
 		Assert.Equal(b, Answer(() => io.Open(box, "", true), "Yes", c + "|Save", b + "|Open"));
 		Assert.Equal("draft", File.ReadAllText(c));
+		Assert.Equal("", Answer(() => io.Open(box, "", true), "Yes", "Cancel"));
 	}
 
 	[Fact]
@@ -136,6 +131,8 @@ public class IOTests : IDisposable
 		Assert.Equal("new", File.ReadAllText(a));
 		Assert.Equal("", Answer(() => io.NewFile(box, "", true), "Yes", b + "|Save"));
 		Assert.Equal("new", File.ReadAllText(b));
+		Assert.Null(Answer(() => io.NewFile(box, a, true), "Cancel"));
+		Assert.Null(Answer(() => io.NewFile(box, "", true), "Yes", "Cancel"));
 	}
 
 	[Fact]
@@ -150,5 +147,6 @@ public class IOTests : IDisposable
 		Assert.Equal("old", File.ReadAllText(a));
 		Assert.False(Answer(() => io.quit(box, a, true), "Yes"));
 		Assert.Equal("new", File.ReadAllText(a));
+		Assert.True(Answer(() => io.quit(box, "", true), "Yes", "Cancel"));
 	}
 }

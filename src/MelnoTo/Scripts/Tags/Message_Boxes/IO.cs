@@ -45,7 +45,8 @@ namespace IO
 					case DialogResult.Yes :
 							if(filename == "")
 							{
-								Save(txtBox, filename, flag);
+								if(Save(txtBox, filename, flag) == "")
+									return filename;
 								return  LoadFile(txtBox, filename, flag);
 							}
 							else
@@ -132,7 +133,8 @@ namespace IO
 					{
                        
 						case DialogResult.Yes://yes do both save and exit
-							Save(txtBox, filename, flag); //Save file content
+							if(Save(txtBox, filename, flag) == "") //Save file content
+								return true;
 							break;
 						case DialogResult.No://no so quit 
 							break;
@@ -155,11 +157,14 @@ namespace IO
 			{
 				DialogResult result = MessageBox.Show("The text in " + fName + " has been changed " + "\nDo you want to save?","saving",MessageBoxButtons.YesNoCancel,MessageBoxIcon.Exclamation);
 				
+				if (result == DialogResult.Cancel)
+					return null;
                     if (result == DialogResult.Yes)
                     {
 						if(filename == "")
 						{
-						Save(txtBox, filename, flag);
+						if(Save(txtBox, filename, flag) == "")
+							return null;
 						return "";
 						}
 						else
