@@ -31,13 +31,13 @@ namespace IO
 		}
 
 
-		public string Open(RichTextBox txtBox, string filename, bool flag)
+		public string Open(RichTextBox txtBox, string filename, bool changed)
 		{
 			string fName = filename;
 			if (fName == "")
 				fName = "untitled.ose";
 
-			if(flag)
+			if(changed)
 			{
             
 				switch(MessageBox.Show("The text in " + fName + " has been changed " + "\nDo you want to save?","saving",MessageBoxButtons.YesNoCancel,MessageBoxIcon.Exclamation))
@@ -45,18 +45,18 @@ namespace IO
 					case DialogResult.Yes :
 							if(filename == "")
 							{
-								if(Save(txtBox, filename, flag) == "")
+								if(Save(txtBox, filename, changed) == "")
 									return filename;
-								return  LoadFile(txtBox, filename, flag);
+								return  LoadFile(txtBox, filename, changed);
 							}
 							else
 							{
 								txtBox.SaveFile(filename,RichTextBoxStreamType.PlainText);
-								filename =  LoadFile(txtBox, filename, flag);
+								filename =  LoadFile(txtBox, filename, changed);
 								break;
 							}
 					case DialogResult.No :
-						filename =  LoadFile(txtBox, filename, flag);
+						filename =  LoadFile(txtBox, filename, changed);
 						break;
 					case DialogResult.Cancel :
 						break;
@@ -65,11 +65,11 @@ namespace IO
 			}
 			else
 			{
-				return LoadFile(txtBox, filename, flag);
+				return LoadFile(txtBox, filename, changed);
 			}
 		}
 
-		public string Save(RichTextBox txtBox, string filename, bool flag)
+		public string Save(RichTextBox txtBox, string filename, bool changed)
 		{
 			if( filename == "" )
 			{
@@ -91,7 +91,7 @@ namespace IO
 			}
 		}
 
-		private string LoadFile(RichTextBox txtBox, string filename, bool flag)//used by open
+		private string LoadFile(RichTextBox txtBox, string filename, bool changed)//used by open
 		{
 			switch(myFileDialog.ShowDialog())
 			{
@@ -104,11 +104,11 @@ namespace IO
 				default :
 					return filename;
 			}
-			flag = false;
+			changed = false;
 			return filename;
 		}
 
-		public string SaveAs(RichTextBox txtBox, string filename, bool flag)
+		public string SaveAs(RichTextBox txtBox, string filename, bool changed)
 		{
 			switch(mySaveDialog.ShowDialog())
 			{
@@ -122,9 +122,9 @@ namespace IO
 			return filename;
 		}
 
-		public bool quit(RichTextBox txtBox, string filename, bool flag)
+		public bool quit(RichTextBox txtBox, string filename, bool changed)
 		{
-			if(flag)//if flag is true 
+			if(changed)//if changed is true 
 				if(filename =="" && txtBox.Text == "")//and if filename == nothing and if the textbox is nothing ""/empty
 					return false;
 				else
@@ -133,7 +133,7 @@ namespace IO
 					{
                        
 						case DialogResult.Yes://yes do both save and exit
-							if(Save(txtBox, filename, flag) == "") //Save file content
+							if(Save(txtBox, filename, changed) == "") //Save file content
 								return true;
 							break;
 						case DialogResult.No://no so quit 
@@ -147,13 +147,13 @@ namespace IO
 				return false;
 		}
 
-		public string NewFile(RichTextBox txtBox, string filename, bool flag)
+		public string NewFile(RichTextBox txtBox, string filename, bool changed)
 		{
 			string fName = filename;
 			if (fName == "")
 				fName = "untitled";
 
-			if(flag)
+			if(changed)
 			{
 				DialogResult result = MessageBox.Show("The text in " + fName + " has been changed " + "\nDo you want to save?","saving",MessageBoxButtons.YesNoCancel,MessageBoxIcon.Exclamation);
 				
@@ -163,7 +163,7 @@ namespace IO
                     {
 						if(filename == "")
 						{
-						if(Save(txtBox, filename, flag) == "")
+						if(Save(txtBox, filename, changed) == "")
 							return null;
 						return "";
 						}
